@@ -10,15 +10,15 @@ public class SwordScript : MonoBehaviour
     [Header("Combat Settings")]
     public float knockbackForce = 0.5f;
     /// <summary>
-    /// Each sword keeps its own timer, and both swords get this callback, so one clash can still
-    /// apply knockback twice.
+    /// Both swords get this callback; the timer is shared, so the first one handles the clash and
+    /// each player is knocked back once.
     /// </summary>
     public float clashCooldown = 0.2f; // Prevent multiple clashes
 
     [Header("Visual Effects")]
     public ParticleSystem sparkParticleSystem;
 
-    private float lastClashTime;
+    private static float lastClashTime;
 
     private void OnTriggerEnter2D(Collider2D other)
     {
