@@ -35,7 +35,7 @@ namespace UnityEngine
     public class Rigidbody2D : Component
     {
         public Vector2 velocity;
-        public float mass = 1f;
+        readonly float mass = 1f;
         public float drag;
         public bool isKinematic;
         public bool freezeRotation;

@@ -91,7 +91,7 @@ namespace UnityEngine
     {
         public static float time { get; internal set; }
         public static float deltaTime { get; internal set; }
-        public static float unscaledTime { get; internal set; }
+        internal static float unscaledTime;
         public static float unscaledDeltaTime { get; internal set; }
         public static float timeScale = 1f;
     }
