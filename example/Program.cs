@@ -27,11 +27,7 @@ foreach (string key in keys)
     Host.Held.Add(code);
 }
 
-Scenes.Register();
-SceneManager.LoadScene("MainMenu");
-Host.Frame(Scenes.Step); // builds the menu at the frame's end
-Host.Frame(Scenes.Step); // its Start wires the buttons
-Object.FindObjectOfType<MainMenu>().playButton.onClick.Invoke();
+Scenes.LoadMenu().playButton.onClick.Invoke();
 for (float t = 0f; t < seconds && !Host.QuitCalled; t += Scenes.Step)
     Host.Frame(Scenes.Step);
 
@@ -55,6 +51,16 @@ public static class Scenes
     {
         Host.Scenes["MainMenu"] = MainMenuScene;
         Host.Scenes["LaserLevel"] = LaserLevelScene;
+    }
+
+    /// <summary>Loads MainMenu and runs the frames that build it and wire its buttons.</summary>
+    public static MainMenu LoadMenu()
+    {
+        Register();
+        SceneManager.LoadScene("MainMenu");
+        Host.Frame(Step); // builds the menu at the frame's end
+        Host.Frame(Step); // its Start wires the buttons
+        return Object.FindObjectOfType<MainMenu>();
     }
 
     static void MainMenuScene()

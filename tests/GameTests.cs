@@ -3,7 +3,6 @@ using System.IO;
 using System.Linq;
 using TMPro;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
@@ -22,12 +21,9 @@ public class GameTests
 
     static MainMenu Menu()
     {
-        Scenes.Register();
         Host.Held.Clear();
         Time.timeScale = 1f;
-        SceneManager.LoadScene("MainMenu");
-        Run(2 * Scenes.Step);
-        return Object.FindObjectOfType<MainMenu>();
+        return Scenes.LoadMenu();
     }
 
     static PlayerScript[] Level()
