@@ -81,28 +81,28 @@ public class PlayerScript : MonoBehaviour
         {
             case 1: // Space
                 if (Input.GetKey(KeyCode.Space))
-                    rb.AddForce(moveDirection * moveForce); // Forward movement
+                    rb.AddForce(moveDirection * moveForce * Time.deltaTime, ForceMode2D.Impulse); // Forward movement
                 else
                     transform.Rotate(0, 0, rotationSpeed * Time.deltaTime); // Rotate when not moving
                 break;
 
             case 2: // Return
                 if (Input.GetKey(KeyCode.Return))
-                    rb.AddForce(moveDirection * moveForce);
+                    rb.AddForce(moveDirection * moveForce * Time.deltaTime, ForceMode2D.Impulse);
                 else
                     transform.Rotate(0, 0, -rotationSpeed * Time.deltaTime);
                 break;
 
             case 3: // Tab
                 if (Input.GetKey(KeyCode.Tab))
-                    rb.AddForce(moveDirection * moveForce);
+                    rb.AddForce(moveDirection * moveForce * Time.deltaTime, ForceMode2D.Impulse);
                 else
                     transform.Rotate(0, 0, rotationSpeed * Time.deltaTime);
                 break;
 
             case 4: // Backspace
                 if (Input.GetKey(KeyCode.Backspace))
-                    rb.AddForce(moveDirection * moveForce);
+                    rb.AddForce(moveDirection * moveForce * Time.deltaTime, ForceMode2D.Impulse);
                 else
                     transform.Rotate(0, 0, -rotationSpeed * Time.deltaTime);
                 break;

@@ -97,6 +97,15 @@ public class GameTests
         Host.Held.Clear();
         Run(0.5f);
         Assert.Equal(45f, players[0].transform.rotation.eulerAngles.z, 1f);
+        float Speed(float step)
+        {
+            PlayerScript player = Level()[0];
+            Host.Held.Add(KeyCode.Space);
+            for (int i = 0; i < Math.Round(7f / 30f / step); i++)
+                Host.Frame(step);
+            return player.GetComponent<Rigidbody2D>().velocity.magnitude;
+        }
+        Assert.Equal(Speed(1f / 120f), Speed(1f / 30f), 0.25f);
     }
 
     [Fact]

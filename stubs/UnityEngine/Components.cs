@@ -41,7 +41,7 @@ namespace UnityEngine
         public bool freezeRotation;
         Vector2 force;
 
-        /// <summary>A force acts over the next frame; an impulse changes velocity at once.</summary>
+        /// <summary>A force acts over the next physics step; an impulse changes velocity at once.</summary>
         public void AddForce(Vector2 force, ForceMode2D mode = ForceMode2D.Force)
         {
             if (mode == ForceMode2D.Impulse)

@@ -29,8 +29,10 @@ namespace UnityEngine
             Time.deltaTime = step * Time.timeScale;
             Time.time += Time.deltaTime;
             Wake();
-            foreach (Rigidbody2D body in Live<Rigidbody2D>(false))
-                body.Step(Time.deltaTime);
+            // Physics steps at its own fixed rate, as often as scaled time allows.
+            for (; Time.fixedTime + Time.fixedDeltaTime <= Time.time; Time.fixedTime += Time.fixedDeltaTime)
+                foreach (Rigidbody2D body in Live<Rigidbody2D>(false))
+                    body.Step(Time.fixedDeltaTime);
             foreach (MonoBehaviour behaviour in Live<MonoBehaviour>(false).Where(b => b.enabled))
             {
                 if (!behaviour.started)
@@ -91,6 +93,8 @@ namespace UnityEngine
     {
         public static float time { get; internal set; }
         public static float deltaTime { get; internal set; }
+        internal static float fixedTime;
+        internal static readonly float fixedDeltaTime = 0.02f;
         internal static float unscaledTime;
         public static float unscaledDeltaTime { get; internal set; }
         public static float timeScale = 1f;
