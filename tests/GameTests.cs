@@ -13,10 +13,10 @@ using Object = UnityEngine.Object;
 /// </summary>
 public class GameTests
 {
-    static void Run(float seconds)
+    static void Run(float seconds, float step = Scenes.Step)
     {
-        for (int i = 0; i < Math.Round(seconds / Scenes.Step); i++)
-            Host.Frame(Scenes.Step);
+        for (int i = 0; i < Math.Round(seconds / step); i++)
+            Host.Frame(step);
     }
 
     static MainMenu Menu()
@@ -101,8 +101,7 @@ public class GameTests
         {
             PlayerScript player = Level()[0];
             Host.Held.Add(KeyCode.Space);
-            for (int i = 0; i < Math.Round(7f / 30f / step); i++)
-                Host.Frame(step);
+            Run(7f / 30f, step);
             return player.GetComponent<Rigidbody2D>().velocity.magnitude;
         }
         Assert.Equal(Speed(1f / 120f), Speed(1f / 30f), 0.25f);
