@@ -8,8 +8,8 @@ using Xunit;
 using Object = UnityEngine.Object;
 
 /// <summary>
-/// One test a job of the plan, through the scenes that example/ builds; contacts come by
-/// SendMessage, as the engine's physics would send them.
+/// The game's tests, through the scenes that example/ builds; contacts come by SendMessage,
+/// as the engine's physics would send them.
 /// </summary>
 public class GameTests
 {
