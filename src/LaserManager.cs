@@ -69,7 +69,7 @@ public class LaserManager : MonoBehaviour
             }
             else
             {
-                Debug.LogError("Laser prefab is missing LaserBeam script!");
+                Debug.LogError("Laser prefab is missing GrowingLaser script!");
             }
 
             yield return new WaitForSeconds(laserDuration);
